@@ -18,5 +18,12 @@ check "an ADsPath" "$(./run.sh LDAP://localhost:1026/O=Apps </dev/null)" "O=Apps
 ------ End of objects ---------"
 check "a name that is no DN" "$(./run.sh Users </dev/null)" "Invalid DN Syntax
 Usage: DirectoryBrowser.exe [objectBaseDN-Or-ADsPath]"
+./run.sh page >/dev/null 2>&1 & page=$!
+fields() { curl -s --retry 30 --retry-connrefused --retry-delay 1 http://127.0.0.1:8080/WebForm1.aspx |
+	sed -n 's/.*<span id="\(UserID\|ADPath\|UPN\|ADAMGuid\|ADAMData\|Status\)"[^>]*>\([^<]*\)<.*/\2/p' | paste -sd'|'; }
+check "the Auth page" "$(fields)" "root|example.com/Users/root|root@example.com|32|Hello from ADAM|"
+pkill -f 'ldapserver.py 1026'
+check "the Auth page with ADAM stopped" "$(fields)" "root|example.com/Users/root|root@example.com|32||Connect Error"
+kill $page
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]

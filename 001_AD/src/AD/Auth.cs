@@ -49,12 +49,12 @@ namespace Auth
 		
 				// Use the account name to search AD.
 				string LDAPPath = "(samAccountName=" + EscapeLdapFilter(UserName) + ")";
-				DirectorySearcher AD =  new DirectorySearcher(LDAPPath);
+				DirectorySearcher AD =  new DirectorySearcher(new DirectoryEntry(), LDAPPath);
 				SearchResult Result = AD.FindOne();
 				
 				// The search was successfull
 				UserEntry = Result.GetDirectoryEntry();
-				UserEntry.RefreshCache(new string[]{"canonicalName", "comments", "userPrincipalName"});
+				UserEntry.RefreshCache(new string[]{"canonicalName", "comment", "userPrincipalName"});
 				ADPath.Text = UserEntry.Properties["canonicalName"].Value.ToString();
 				if(UserEntry.Properties["userPrincipalName"].Value != null)
 					UPN.Text = UserEntry.Properties["userPrincipalName"].Value.ToString();
