@@ -10,5 +10,6 @@ if [ "$1" = page ]; then
 	fastcgi-mono-server4 /socket=tcp:127.0.0.1:9000 /applications=/:$PWD/001_AD/src/AD &
 	nginx -p 001_AD/src/AD/ -c nginx.conf -g 'daemon off;' &
 	wait
+else
+	mono 002_DirectoryBrowser/src/Applications/Sample.NET/DirectoryBrowser/bin/DirectoryBrowser.exe "$@"
 fi
-mono 002_DirectoryBrowser/src/Applications/Sample.NET/DirectoryBrowser/bin/DirectoryBrowser.exe "$@"
