@@ -38,15 +38,16 @@ def load(path):
 def norm(dn):
     return ','.join(r.strip() for r in dn.lower().split(','))
 
+def has(e, a, val):
+    return val.lower() in [x.lower() for x in e.get(a.lower(), ('', []))[1]]
+
 def match(f, e):
     tag, v = f
     if tag == 0xa0: return all(match(x, e) for x in items(v))
     if tag == 0xa1: return any(match(x, e) for x in items(v))
     if tag == 0xa2: return not match(items(v)[0], e)
     if tag == 0x87: return v.decode().lower() in e
-    if tag == 0xa3:
-        a, val = [x.decode().lower() for _, x in items(v)]
-        return val in [x.lower() for x in e.get(a, ('', []))[1]]
+    if tag == 0xa3: return has(e, *[x.decode() for _, x in items(v)])
     return False
 
 def result(tag, code):
@@ -63,7 +64,7 @@ def inscope(dn, b, scope):
 def search(base, scope, deref, size, time, types, filt, attrs):
     base, scope, want = base[1].decode(), scope[1][0], {a.decode().lower() for _, a in items(attrs[1])}
     if base.lower().startswith('<guid='):
-        base = next((dn for dn, e in DATA if base[6:-1].lower() in [g.lower() for g in e.get('objectguid', ('', []))[1]]), base)
+        base = next((dn for dn, e in DATA if has(e, 'objectGUID', base[6:-1])), base)
     b = norm(base)
     if not b and scope == 0:
         found = [('', ROOT)]
