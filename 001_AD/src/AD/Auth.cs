@@ -48,8 +48,8 @@ namespace Auth
 				string UserName = FullName.Substring(FullName.IndexOf(@"\")+1);
 		
 				// Use the account name to search AD.
-				string LDAPPath = "(samAccountName=" + EscapeLdapFilter(UserName) + ")";
-				DirectorySearcher AD =  new DirectorySearcher(new DirectoryEntry(), LDAPPath);
+				string LDAPFilter = "(samAccountName=" + EscapeLdapFilter(UserName) + ")";
+				DirectorySearcher AD =  new DirectorySearcher(new DirectoryEntry(), LDAPFilter);
 				SearchResult Result = AD.FindOne();
 				
 				// The search was successfull
